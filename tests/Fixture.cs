@@ -80,9 +80,9 @@ namespace Tests
 			return Find<DataGridView>(example, "dataGridView").Rows.Count;
 		}
 
-		protected static void Choose(ComboBox comboBox, string text)
+		protected static void Choose(ListControl list, string text)
 		{
-			comboBox.SelectedIndex = Array.IndexOf(Items(comboBox), text);
+			list.SelectedIndex = Array.IndexOf(Items(list), text);
 		}
 
 		protected static void Click(Control parent, string name)
@@ -155,13 +155,19 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The details' condition lines that are shown, top first: column, operator, value.
+		/// The details' condition lines that are shown, top first.
+		/// </summary>
+		protected static Control[] Lines(Control dialog)
+		{
+			return dialog.Controls.Find("panelCriteriaLines", true).Single().Controls.Cast<Control>().Reverse().Where(c => c.Visible).ToArray();
+		}
+
+		/// <summary>
+		/// The shown conditions: column, operator, value.
 		/// </summary>
 		protected static string[] Conditions(Control dialog)
 		{
-			Control panel = dialog.Controls.Find("panelCriteriaLines", true).Single();
-			return panel.Controls.Cast<Control>().Reverse().Where(c => c.Visible)
-				.Select(c => Find<ComboBox>(c, "comboBoxColumn").Text + " " + Find<ComboBox>(c, "comboBoxOperator").Text + " " + Find<TextBox>(c, "textBoxValue").Text).ToArray();
+			return Lines(dialog).Select(c => Find<ComboBox>(c, "comboBoxColumn").Text + " " + Find<ComboBox>(c, "comboBoxOperator").Text + " " + Find<TextBox>(c, "textBoxValue").Text).ToArray();
 		}
 	}
 }
