@@ -103,6 +103,7 @@ namespace Sage.Windows.Forms.CompositeControls
 		{
 			_dataManager = dataManager;
 			_details = details;
+			ClientSize = new Size(details.Width + 200, details.Height + 120);
 			details.Dock = DockStyle.Fill;
 			listBox.Dock = DockStyle.Left;
 			listBox.Width = 200;
@@ -119,7 +120,6 @@ namespace Sage.Windows.Forms.CompositeControls
 			Controls.Add(details);
 			Controls.Add(listBox);
 			Controls.Add(panelButtons);
-			ClientSize = new Size(details.Width + listBox.Width, details.Height + 120);
 			((IEditableDetails)details).DataChanged += delegate
 			{
 				if (!_bDisplaying)
