@@ -219,8 +219,8 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 								
 				// An id not in the list, such as a deleted filter's, falls back to the first
 				// entry. That is "(not filtered)" when allowed, otherwise the first filter by
-				// name.
-				if(!bFound)
+				// name. An empty list keeps no selection.
+				if(!bFound && comboBox1.Items.Count > 0)
 				{
 					comboBox1.SelectedIndex = 0;
 				}

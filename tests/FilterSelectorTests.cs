@@ -56,6 +56,12 @@ namespace Tests
 			Choose(DropDown(example), "Parisians over 100");
 			example.Dispose();
 			Assert.Equal("Large balances", DropDown(StartExample()).Text);
+
+			// With no filter to list, the drop-down starts empty and the rows are not filtered.
+			Sql("DELETE FROM FilterCriteriaTerm; DELETE FROM Filter");
+			example = StartExample();
+			Assert.Empty(Items(DropDown(example)));
+			Assert.Equal(6, Rows(example));
 		}
 	}
 }
