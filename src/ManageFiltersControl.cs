@@ -263,9 +263,7 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 		public bool ValidateAndGetChanges(out object data)
 		{
 			// Do validation/processing for the control sections.
-			bool bIsValid = true;
-
-			bIsValid = ValidateAndGetChanges_FilterName();
+			bool bIsValid = ValidateAndGetChanges_FilterName();
 			if ( bIsValid )
 			{
 				bIsValid = ValidateAndGetChanges_FilterSource();
@@ -424,10 +422,6 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 					GetCriteriaControl(0).PrepareLinkLabelRemove();
 				}
 
-				// Now that the new criteria row has been added, determine whether or not to 
-				// enable the Add Condition button.  We have to do this here and not in the 
-				// returned counting because the returned value is based upon the data set 
-				// being updated properly
 				criteriaControl.Focus();
 			}
 

@@ -70,7 +70,7 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 					FilterReferenceDataSet.CommitToDatabase(fr, _connectionType);
 					// Set only after the commit succeeds. A failed save leaves LastDataChange as
 					// it was and raises no FilterUpdated.
-					_lastDataChanged = new DataChange(DataChange.ChangeType.Update, ((FilterReferenceDataSet.FilterRow)data));
+					_lastDataChanged = new DataChange(DataChange.ChangeType.Update, (FilterReferenceDataSet.FilterRow)data);
 					if (FilterUpdated != null)
 					{
 						FilterUpdated(this, ((FilterReferenceDataSet.FilterRow)data).FilterId);
@@ -159,15 +159,13 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 
 		public FilterReferenceDataSet.FilterRow GetFilterRow(string filterId)
 		{
-			FilterReferenceDataSet.FilterRow filter = _filterReference.GetFilterRowByID(filterId);
-			return filter;
+			return _filterReference.GetFilterRowByID(filterId);
 		}
 
 		private FilterReferenceDataSet.FilterRow GetFilterRow(DataRow row)
 		{
 			FilterReferenceDataSet.FilterRow original = row as FilterReferenceDataSet.FilterRow;
-			FilterReferenceDataSet.FilterRow filter = _filterReference.GetFilterRowByID(original.FilterId);
-			return filter;
+			return _filterReference.GetFilterRowByID(original.FilterId);
 		}
 	}
 }
