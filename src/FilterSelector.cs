@@ -20,7 +20,7 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
         /// Id of the "(not filtered)" entry. Choosing it removes this control's criteria rather
         /// than replacing them.
         /// </summary>
-        private const string UNFILTERED_ID = "-1";
+        internal const string UNFILTERED_ID = "-1";
 		private FilterReferenceDataSet _FilterReferenceDataSet;
         internal FilterReferenceDataSet.FilterReferenceRow _FilterReference;
 		private QueryBuilder _QueryBuilder;
@@ -55,8 +55,7 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 
             toolTip1.SetToolTip(this.buttonManageFilters, Strings.Caption_ManageFilters);
 
-			System.Drawing.Image img = ResourceHelpers.LoadImageFromResource(System.Reflection.Assembly.GetExecutingAssembly(),"Sage.Windows.Forms.FilterAndSearchControls.Images.Filter2HS.png");
-			buttonManageFilters.Image = img;
+			buttonManageFilters.Image = ResourceHelpers.LoadImageFromResource(System.Reflection.Assembly.GetExecutingAssembly(),"Sage.Windows.Forms.FilterAndSearchControls.Images.Filter2HS.png");
 		}
 
 		public string ConnectionType
@@ -81,7 +80,7 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 				if(_FilterReference == null || (_FilterReference.Name != value))
 				{
 					_FilterReference = null;
-					_FilterReferenceDataSet = FilterReferenceDataSet.SelectByFilterReferenceName(value, _connectionType);;
+					_FilterReferenceDataSet = FilterReferenceDataSet.SelectByFilterReferenceName(value, _connectionType);
 					_FilterReferenceDataSet.MetaDataLoader = _MetaDataLoader;
 					_FilterReferenceDataSet.StringFormatter = _StringFormatter;
 					_FilterReference = _FilterReferenceDataSet.FilterReference[0];
@@ -279,7 +278,7 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 			{
                 FilterReferenceDataSet.FilterRow row = _FilterReference.GetFilterRow(_FilterReference.InitialSelection);
 
-                this.SelectedFilter = ((row)!=null) ? row.FilterId : UNFILTERED_ID ;
+                this.SelectedFilter = (row != null) ? row.FilterId : UNFILTERED_ID;
 			}
 			else
 			{
@@ -366,11 +365,11 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 		{
         	FilterSelector.FilterSelectorComboBoxItem item = comboBox1.SelectedItem as FilterSelector.FilterSelectorComboBoxItem;
 
-            string filterSelectionId = (item == null)?(UNFILTERED_ID):(item.FilterId);
+            string filterSelectionId = (item == null) ? UNFILTERED_ID : item.FilterId;
 			
 			// Queries only when the selection changed or the selected filter was edited or deleted
 			// in the dialog.
-			if(filterSelectionId != _selectedFilterId || _bNeedToRequery == true)
+			if(filterSelectionId != _selectedFilterId || _bNeedToRequery)
 			{
 				_selectedFilterId = filterSelectionId;
 

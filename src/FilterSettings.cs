@@ -8,7 +8,7 @@ namespace Sage.Windows.Forms.FilterAndSearchControls
 		/// <summary>
 		/// Defaults to the unfiltered id, so settings saved without a choice apply no filter.
 		/// </summary>
-		private string _selectedFilter = "-1";
+		private string _selectedFilter = FilterSelector.UNFILTERED_ID;
 
 		public FilterSettings()
 		{
